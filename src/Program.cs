@@ -15,6 +15,7 @@ namespace ProductStoreClient
         {
             //args structure
             //outputFileName action authentificationInfo actionData
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
 
             if (args.Length == 0)
             {

@@ -292,9 +292,9 @@ namespace ProductStoreClient
 
                 int order;
 
-                // This reads position 6, the RemotePath slot of "XmlFileName Type RemotePath
-                // Order", which the upload call also receives as its third argument.
-                if (!Int32.TryParse(args[6], out order))
+                // The order sits at position 7, the Order slot of "XmlFileName Type RemotePath
+                // Order"; position 6 is the RemotePath that the upload call receives as its third argument.
+                if (!Int32.TryParse(args[7], out order))
                 {
                     RaiseError("Report order is not a number", outputFileName);
                     return;

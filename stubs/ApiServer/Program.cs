@@ -12,13 +12,15 @@ Dictionary<string, Node> reports = new Dictionary<string, Node>();
 Dictionary<string, JsonObject> properties = new Dictionary<string, JsonObject>();
 Dictionary<string, JsonObject> organizations = new Dictionary<string, JsonObject>();
 int lastOrganizationID = 0;
+object state = new object();
 
 // Records keep their letters as they are, so a name with diacritics reads the same in the program's output.
 JsonSerializerOptions jsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web) { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 WebApplication app = WebApplication.CreateBuilder(args).Build();
 app.MapPost("/{service}/{method}", (string service, string method, JsonObject a) =>
 {
-    lock (roles)
+    // One call at a time, for the state is plain dictionaries.
+    lock (state)
     {
         return Results.Json(Handle(service + "/" + method, a), jsonOptions);
     }

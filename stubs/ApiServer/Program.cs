@@ -103,7 +103,8 @@ Answer Handle(string call, JsonObject a)
         case "CustomerAPI/UpdateOrganization":
             return Replace(organizations, "organization", S(a, "id"), a);
         case "CustomerAPI/DeleteOrganization":
-            return Delete(organizations, "organization", organizations.FirstOrDefault(organization => S(organization.Value, "name") == S(a, "orgName")).Key ?? "", S(a, "orgName"));
+            string id = organizations.FirstOrDefault(organization => S(organization.Value, "name") == S(a, "orgName")).Key;
+            return id != null && organizations.Remove(id) ? Ok("ok") : Fail(404, "organization " + S(a, "orgName") + " is missing");
         default:
             return Fail(404, "unknown method " + call);
     }
@@ -140,10 +141,10 @@ Answer Replace<T>(Dictionary<string, T> items, string what, string key, T item)
     return Ok("ok");
 }
 
-Answer Delete<T>(Dictionary<string, T> items, string what, string key, string name = null)
+Answer Delete<T>(Dictionary<string, T> items, string what, string key)
 {
     if (!items.Remove(key))
-        return Fail(404, what + " " + (name ?? key) + " is missing");
+        return Fail(404, what + " " + key + " is missing");
     return Ok("ok");
 }
 

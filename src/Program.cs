@@ -255,11 +255,17 @@ namespace ProductStoreClient
                     return;
                 }
 
+                uint pageIndex;
+
+                if (!UInt32.TryParse(args[7], out pageIndex))
+                {
+                    RaiseError("Page index is not a number", outputFileName);
+                    return;
+                }
+
                 RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
-                // The page index is converted without TryParse, so a non-numeric or negative value
-                // throws instead of producing an error result; only "true" in any case enables
-                // insert.
-                var response = client.UploadImageReport(args[4], args[5], order, Convert.ToUInt32(args[7]), args[8].Equals("true", StringComparison.OrdinalIgnoreCase));
+                // Only "true" in any case enables insert.
+                var response = client.UploadImageReport(args[4], args[5], order, pageIndex, args[8].Equals("true", StringComparison.OrdinalIgnoreCase));
                 GenerateResult(response, outputFileName);
             }
             else if (action == "DELETEREPORT")
@@ -275,10 +281,9 @@ namespace ProductStoreClient
 
                 string fullPath = "";
                 // The folder path is optional here: with exactly 5 arguments it is used, otherwise
-                // an empty path is sent. A mismatched count still writes an error to the output
-                // file even though the action then proceeds, and the later result overwrites that
-                // file.
-                if (ValidateParameterCount(args, "FullPath", outputFileName, false))
+                // an empty path is sent. Only too many arguments write an error before the action
+                // proceeds, and the later result overwrites that file.
+                if (args.Length > 4 && ValidateParameterCount(args, "FullPath", outputFileName, false))
                     fullPath = args[4];
 
                 RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
@@ -535,9 +540,9 @@ namespace ProductStoreClient
                 // the status line.
                 if (response.Data != null && response.Data.ToString() != "ok")
                 {
-                    // Strings are IEnumerable as well, so a string payload is listed one character
-                    // per line inside the brackets rather than taken by the else branch.
-                    IEnumerable enumerator = response.Data as IEnumerable;
+                    // Strings are IEnumerable as well, so a string payload is left to the else branch
+                    // and written as one value.
+                    IEnumerable enumerator = response.Data is string ? null : response.Data as IEnumerable;
                     if (enumerator != null)
                     {
                         outputBuilder.AppendLine("[");

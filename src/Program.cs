@@ -37,7 +37,7 @@ namespace ProductStoreClient
 
             // Positions 2 and 3 hold the credentials: organization and secret for the user
             // service, or name and password for the organization service.
-            string zadInfo = args[2];
+            string account = args[2];
             string secret = args[3];
 
             //API manipulation calls
@@ -48,7 +48,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "roleName userList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.AddRole(args[4], args[5]);
                 GenerateResult(response, outputFileName);
             }
@@ -57,7 +57,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "roleName userList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.UpdateRole(args[4], args[5]);
                 GenerateResult(response, outputFileName);
             }
@@ -67,7 +67,7 @@ namespace ProductStoreClient
                     return;
 
                 string roleName = args[4];
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteRole(roleName);
                 GenerateResult(response, outputFileName);
             }
@@ -75,7 +75,7 @@ namespace ProductStoreClient
             {
                 // Listing actions take no data arguments and skip the count check, so extra
                 // arguments are ignored.
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetRoles();
                 GenerateResult(response, outputFileName);
             }
@@ -85,7 +85,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "username password realname isAdmin rolesList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 // Only "true" in any letter case sets the admin flag; every other value, including
                 // "1" or "yes", means false.
                 RICAPIClientLib.Models.APIResponse response = client.AddUser(args[4], args[5], args[6], args[7].Equals("true", StringComparison.OrdinalIgnoreCase), args[8]);
@@ -95,7 +95,7 @@ namespace ProductStoreClient
             {
                 if (!ValidateParameterCount(args, "InputFile", outputFileName))
                     return;
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 // The input file is read as code page 1250 and handed to the parser as lines.
                 RICAPIClientLib.Models.APIResponse response = client.UpdateUser(RICAPIClientLib.Models.NewUserInfo.Parse(getFileContent(args[4])));
                 GenerateResult(response, outputFileName);
@@ -105,13 +105,13 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "username", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteUser(args[4]);
                 GenerateResult(response, outputFileName);
             }
             else if (action == "GETUSERS")
             {
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetUsers();
                 GenerateResult(response, outputFileName);
             }
@@ -130,7 +130,7 @@ namespace ProductStoreClient
                     return;
                 }
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.AddFolder(args[4], order);
                 GenerateResult(response, outputFileName);
             }
@@ -139,7 +139,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteFolder(args[4]);
                 GenerateResult(response, outputFileName);
             }
@@ -148,7 +148,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.AddFolderRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
@@ -157,7 +157,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.UpdateFolderRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
@@ -166,13 +166,13 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteFolderRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
             else if (action == "GETFOLDERRIGHTS")
             {
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetFolderRights();
                 GenerateResult(response, outputFileName);
             }
@@ -181,7 +181,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.AddReportRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
@@ -190,7 +190,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.UpdateReportRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
@@ -199,13 +199,13 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "folderFullPath userList roleList", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteReportRights(args[4], args[5], args[6]);
                 GenerateResult(response, outputFileName);
             }
             else if (action == "GETREPORTRIGHTS")
             {
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetReportRights();
                 GenerateResult(response, outputFileName);
             }
@@ -222,7 +222,7 @@ namespace ProductStoreClient
                     return;
                 }
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 GenerateResult(client.UploadReport(args[4], args[5], order), outputFileName);
             }
             else if (action == "UPLOADFILE")
@@ -240,7 +240,7 @@ namespace ProductStoreClient
                     return;
                 }
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 GenerateResult(client.UploadFile(args[4], args[5], args[6], order), outputFileName);
             }
             else if (action == "UPLOADIMAGEREPORT")
@@ -263,7 +263,7 @@ namespace ProductStoreClient
                     return;
                 }
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 // Only "true" in any case enables insert.
                 var response = client.UploadImageReport(args[4], args[5], order, pageIndex, args[8].Equals("true", StringComparison.OrdinalIgnoreCase));
                 GenerateResult(response, outputFileName);
@@ -273,7 +273,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "reportFullPath", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 GenerateResult(client.DeleteReport(args[4]), outputFileName);
             }
             else if (action == "GETREPORTS")
@@ -286,7 +286,7 @@ namespace ProductStoreClient
                 if (args.Length > 4 && ValidateParameterCount(args, "FullPath", outputFileName, false))
                     fullPath = args[4];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetReports(fullPath);
                 GenerateResult(response, outputFileName);
             }
@@ -305,7 +305,7 @@ namespace ProductStoreClient
                     return;
                 }
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 GenerateResult(client.UploadExportedFile(args[4], args[5], args[6], order), outputFileName);
             }
             else if (action == "ADDORGANIZATION")
@@ -315,7 +315,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "OrganizationName SubdomainName AdminUserName AdminUserPassword UserQuota", outputFileName, false))
                     return;
 
-                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(zadInfo, secret);
+                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(account, secret);
                 int quota;
                 // Quota must parse as an integer and be at least 1 before the service is called;
                 // either failure writes an error instead of a result.
@@ -332,12 +332,12 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "ID", outputFileName, false))
                     return;
 
-                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(zadInfo, secret);
+                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(account, secret);
                 GenerateResult(client.GetOrganization(args[4]), outputFileName);
             }
             else if (action == "GETORGANIZATIONS")
             {
-                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(zadInfo, secret);
+                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(account, secret);
                 GenerateResult(client.GetOrganizations(), outputFileName);
             }
             else if (action == "UPDATEORGANIZATION")
@@ -345,7 +345,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "InputFile", outputFileName, false))
                     return;
 
-                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(zadInfo, secret);
+                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(account, secret);
                 GenerateResult(client.UpdateOrganization(RICAPIClientLib.Models.Organization.Parse(getFileContent(args[4]))), outputFileName);
             }
             else if (action == "ADDPROPERTIESDICTIONARYITEM")
@@ -353,7 +353,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "InputFile", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.AddProperty(RICAPIClientLib.Models.NewPropertyInfo.Parse(getFileContent(args[4])));
                 GenerateResult(response, outputFileName);
             }
@@ -362,7 +362,7 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "InputFile", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.UpdateProperty(RICAPIClientLib.Models.NewPropertyInfo.Parse(getFileContent(args[4])));
                 GenerateResult(response, outputFileName);
             }
@@ -371,13 +371,13 @@ namespace ProductStoreClient
                 if (!ValidateParameterCount(args, "propertyID", outputFileName))
                     return;
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteProperty(args[4]);
                 GenerateResult(response, outputFileName);
             }
             else if (action == "GETPPROPERTIESDICTIONARYITEMS" || action == "GETPPROPERTIES")
             {
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetProperties();
                 GenerateResult(response, outputFileName);
             }
@@ -389,7 +389,7 @@ namespace ProductStoreClient
                 string folderPath = args[4];
                 string fileName = args[5];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 // Unlike getFileContent, this reads with File.ReadAllLines' default encoding, not
                 // code page 1250.
                 Dictionary<string, string> properties = RICAPIClientLib.Models.VFPObjectParser.ParseFile(File.ReadAllLines(fileName));
@@ -404,7 +404,7 @@ namespace ProductStoreClient
                 string reportPath = args[4];
                 string fileName = args[5];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 Dictionary<string, string> properties = RICAPIClientLib.Models.VFPObjectParser.ParseFile(File.ReadAllLines(fileName));
                 RICAPIClientLib.Models.APIResponse response = client.UpdateReportProperties(reportPath, properties);
                 GenerateResult(response, outputFileName);
@@ -416,7 +416,7 @@ namespace ProductStoreClient
 
                 string folderPath = args[4];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetFolderProperties(folderPath);
                 GenerateResult(response, outputFileName);
             }
@@ -427,7 +427,7 @@ namespace ProductStoreClient
 
                 string reportPath = args[4];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.GetReportProperties(reportPath);
                 GenerateResult(response, outputFileName);
             }
@@ -439,7 +439,7 @@ namespace ProductStoreClient
                 string folderPath = args[4];
                 string propName = args[5];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteFolderProperties(folderPath, propName);
                 GenerateResult(response, outputFileName);
             }
@@ -451,7 +451,7 @@ namespace ProductStoreClient
                 string reportPath = args[4];
                 string propName = args[5];
 
-                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(zadInfo, secret);
+                RICAPIClientLib.API.UserAPIClient client = GetUserApiClient(account, secret);
                 RICAPIClientLib.Models.APIResponse response = client.DeleteReportProperties(reportPath, propName);
                 GenerateResult(response, outputFileName);
             }
@@ -462,7 +462,7 @@ namespace ProductStoreClient
                     return;
 
                 string orgName = args[4];
-                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(zadInfo, secret);
+                RICAPIClientLib.API.CustomerAPIClient client = GetOrganizationApiClient(account, secret);
                 GenerateResult(client.DeleteOrganization(orgName), outputFileName);
             }
             else
@@ -510,21 +510,21 @@ namespace ProductStoreClient
 
         private static RICAPIClientLib.API.UserAPIClient GetUserApiClient(string organization, string secret)
         {
-            RICAPIClientLib.API.UserAPIClient converterClient = new RICAPIClientLib.API.UserAPIClient(organization, secret);
+            RICAPIClientLib.API.UserAPIClient client = new RICAPIClientLib.API.UserAPIClient(organization, secret);
 
             // The base address comes from the UserApiBaseUrl application setting; if the key is
             // absent the value is null.
-            converterClient.BaseURL = ConfigurationManager.AppSettings["UserApiBaseUrl"];
-            return converterClient;
+            client.BaseURL = ConfigurationManager.AppSettings["UserApiBaseUrl"];
+            return client;
         }
         private static RICAPIClientLib.API.CustomerAPIClient GetOrganizationApiClient(string name, string password)
         {
-            RICAPIClientLib.API.CustomerAPIClient converterClient = new RICAPIClientLib.API.CustomerAPIClient(name, password);
+            RICAPIClientLib.API.CustomerAPIClient client = new RICAPIClientLib.API.CustomerAPIClient(name, password);
 
             // The organization service uses its own setting, OrganizationApiBaseUrl, separate from
             // the user service address.
-            converterClient.BaseURL = ConfigurationManager.AppSettings["OrganizationApiBaseUrl"];
-            return converterClient;
+            client.BaseURL = ConfigurationManager.AppSettings["OrganizationApiBaseUrl"];
+            return client;
         }
 
         private static void GenerateResult(RICAPIClientLib.Models.APIResponse response, string outputFile)
@@ -542,11 +542,11 @@ namespace ProductStoreClient
                 {
                     // Strings are IEnumerable as well, so a string payload is left to the else branch
                     // and written as one value.
-                    IEnumerable enumerator = response.Data is string ? null : response.Data as IEnumerable;
-                    if (enumerator != null)
+                    IEnumerable items = response.Data is string ? null : response.Data as IEnumerable;
+                    if (items != null)
                     {
                         outputBuilder.AppendLine("[");
-                        foreach (object item in enumerator)
+                        foreach (object item in items)
                         {
                             outputBuilder.AppendLine(item.ToString());
                         }

@@ -17,103 +17,103 @@ object state = new object();
 // Records keep their letters as they are, so a name with diacritics reads the same in the program's output.
 JsonSerializerOptions jsonOptions = new JsonSerializerOptions(JsonSerializerDefaults.Web) { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 WebApplication app = WebApplication.CreateBuilder(args).Build();
-app.MapPost("/{service}/{method}", (string service, string method, JsonObject a) =>
+app.MapPost("/{service}/{method}", (string service, string method, JsonObject arguments) =>
 {
     // One call at a time, for the state is plain dictionaries.
     lock (state)
     {
-        return Results.Json(Handle(service + "/" + method, a), jsonOptions);
+        return Results.Json(Handle(service + "/" + method, arguments), jsonOptions);
     }
 });
 app.Run("http://localhost:5080");
 
-Answer Handle(string call, JsonObject a)
+Answer Handle(string call, JsonObject arguments)
 {
     switch (call)
     {
         case "UserAPI/AddRole":
-            return Add(roles, "role", S(a, "roleName"), new JsonObject { ["name"] = S(a, "roleName"), ["users"] = S(a, "userList") });
+            return Add(roles, "role", Text(arguments, "roleName"), new JsonObject { ["name"] = Text(arguments, "roleName"), ["users"] = Text(arguments, "userList") });
         case "UserAPI/UpdateRole":
-            return Replace(roles, "role", S(a, "roleName"), new JsonObject { ["name"] = S(a, "roleName"), ["users"] = S(a, "userList") });
+            return Replace(roles, "role", Text(arguments, "roleName"), new JsonObject { ["name"] = Text(arguments, "roleName"), ["users"] = Text(arguments, "userList") });
         case "UserAPI/DeleteRole":
-            return Delete(roles, "role", S(a, "roleName"));
+            return Delete(roles, "role", Text(arguments, "roleName"));
         case "UserAPI/GetRoles":
             return Ok(roles.Values);
         case "UserAPI/AddUser":
-            return Add(users, "user", S(a, "userName"), a);
+            return Add(users, "user", Text(arguments, "userName"), arguments);
         case "UserAPI/UpdateUser":
-            return Replace(users, "user", S(a, "userName"), a);
+            return Replace(users, "user", Text(arguments, "userName"), arguments);
         case "UserAPI/DeleteUser":
-            return Delete(users, "user", S(a, "userName"));
+            return Delete(users, "user", Text(arguments, "userName"));
         case "UserAPI/GetUsers":
             return Ok(users.Values.Select(user => { JsonObject record = user.DeepClone().AsObject(); record.Remove("password"); return record; }));
         case "UserAPI/AddFolder":
-            return Add(folders, "folder", S(a, "folderFullPath"), new Node { Order = int.Parse(S(a, "order")) });
+            return Add(folders, "folder", Text(arguments, "folderFullPath"), new Node { Order = int.Parse(Text(arguments, "order")) });
         case "UserAPI/DeleteFolder":
-            return Delete(folders, "folder", S(a, "folderFullPath"));
+            return Delete(folders, "folder", Text(arguments, "folderFullPath"));
         case "UserAPI/AddFolderRights":
         case "UserAPI/UpdateFolderRights":
         case "UserAPI/DeleteFolderRights":
-            return Rights(folders, "folder", S(a, "folderFullPath"), call.Substring(8, 3), a);
+            return Rights(folders, "folder", Text(arguments, "folderFullPath"), call.Substring(8, 3), arguments);
         case "UserAPI/GetFolderRights":
             return ListRights(folders);
         case "UserAPI/AddReportRights":
         case "UserAPI/UpdateReportRights":
         case "UserAPI/DeleteReportRights":
-            return Rights(reports, "report", S(a, "reportFullPath"), call.Substring(8, 3), a);
+            return Rights(reports, "report", Text(arguments, "reportFullPath"), call.Substring(8, 3), arguments);
         case "UserAPI/GetReportRights":
             return ListRights(reports);
         case "UserAPI/UploadReport":
-            return Upload(a, "XML");
+            return Upload(arguments, "XML");
         case "UserAPI/UploadFile":
         case "UserAPI/UploadExportedFile":
-            return Upload(a, S(a, "type"));
+            return Upload(arguments, Text(arguments, "type"));
         case "UserAPI/UploadImageReport":
-            return UploadImage(a);
+            return UploadImage(arguments);
         case "UserAPI/DeleteReport":
-            return Delete(reports, "report", S(a, "reportFullPath"));
+            return Delete(reports, "report", Text(arguments, "reportFullPath"));
         case "UserAPI/GetReports":
-            return Ok(reports.Where(report => report.Key.StartsWith(S(a, "fullPath") ?? "")).Select(report => new { path = report.Key, type = report.Value.Type, order = report.Value.Order, size = report.Value.Pages.Sum(page => page.Length), pages = report.Value.Pages.Count }));
+            return Ok(reports.Where(report => report.Key.StartsWith(Text(arguments, "fullPath") ?? "")).Select(report => new { path = report.Key, type = report.Value.Type, order = report.Value.Order, size = report.Value.Pages.Sum(page => page.Length), pages = report.Value.Pages.Count }));
         case "UserAPI/AddProperty":
-            return Add(properties, "property", S(a, "id"), a);
+            return Add(properties, "property", Text(arguments, "id"), arguments);
         case "UserAPI/UpdateProperty":
-            return Replace(properties, "property", S(a, "id"), a);
+            return Replace(properties, "property", Text(arguments, "id"), arguments);
         case "UserAPI/DeleteProperty":
-            return Delete(properties, "property", S(a, "propertyID"));
+            return Delete(properties, "property", Text(arguments, "propertyID"));
         case "UserAPI/GetProperties":
             return Ok(properties.Values);
         case "UserAPI/UpdateFolderProperties":
         case "UserAPI/GetFolderProperties":
         case "UserAPI/DeleteFolderProperties":
-            return ItemProperties(folders, "folder", S(a, "folderPath"), call.Substring(8, 3), a);
+            return ItemProperties(folders, "folder", Text(arguments, "folderPath"), call.Substring(8, 3), arguments);
         case "UserAPI/UpdateReportProperties":
         case "UserAPI/GetReportProperties":
         case "UserAPI/DeleteReportProperties":
-            return ItemProperties(reports, "report", S(a, "reportPath"), call.Substring(8, 3), a);
+            return ItemProperties(reports, "report", Text(arguments, "reportPath"), call.Substring(8, 3), arguments);
         case "CustomerAPI/AddOrganization":
-            if (organizations.Values.Any(organization => S(organization, "name") == S(a, "name")))
-                return Fail(409, "organization " + S(a, "name") + " exists");
-            a["id"] = ++lastOrganizationID;
-            organizations[a["id"].ToString()] = a;
+            if (organizations.Values.Any(organization => Text(organization, "name") == Text(arguments, "name")))
+                return Fail(409, "organization " + Text(arguments, "name") + " exists");
+            arguments["id"] = ++lastOrganizationID;
+            organizations[arguments["id"].ToString()] = arguments;
             return Ok(lastOrganizationID);
         case "CustomerAPI/GetOrganization":
-            return organizations.TryGetValue(S(a, "id"), out JsonObject found) ? Ok(found) : Fail(404, "organization " + S(a, "id") + " is missing");
+            return organizations.TryGetValue(Text(arguments, "id"), out JsonObject found) ? Ok(found) : Fail(404, "organization " + Text(arguments, "id") + " is missing");
         case "CustomerAPI/GetOrganizations":
             return Ok(organizations.Values);
         case "CustomerAPI/UpdateOrganization":
-            return Replace(organizations, "organization", S(a, "id"), a);
+            return Replace(organizations, "organization", Text(arguments, "id"), arguments);
         case "CustomerAPI/DeleteOrganization":
-            string id = organizations.FirstOrDefault(organization => S(organization.Value, "name") == S(a, "orgName")).Key;
-            return id != null && organizations.Remove(id) ? Ok("ok") : Fail(404, "organization " + S(a, "orgName") + " is missing");
+            string id = organizations.FirstOrDefault(organization => Text(organization.Value, "name") == Text(arguments, "orgName")).Key;
+            return id != null && organizations.Remove(id) ? Ok("ok") : Fail(404, "organization " + Text(arguments, "orgName") + " is missing");
         default:
             return Fail(404, "unknown method " + call);
     }
 }
 
 // Reads an argument as text, whatever JSON value carries it; null when it is absent.
-string S(JsonObject a, string name)
+string Text(JsonObject arguments, string name)
 {
-    return a[name]?.ToString();
+    return arguments[name]?.ToString();
 }
 
 Answer Ok(object data)
@@ -149,12 +149,12 @@ Answer Delete<T>(Dictionary<string, T> items, string what, string key)
 }
 
 // Add puts the listed users and roles among the rights, Upd(ate) replaces them, Del(ete) takes them away.
-Answer Rights(Dictionary<string, Node> items, string what, string path, string change, JsonObject a)
+Answer Rights(Dictionary<string, Node> items, string what, string path, string change, JsonObject arguments)
 {
     if (!items.TryGetValue(path, out Node item))
         return Fail(404, what + " " + path + " is missing");
-    item.Users = ChangeList(item.Users, change, S(a, "userList"));
-    item.Roles = ChangeList(item.Roles, change, S(a, "roleList"));
+    item.Users = ChangeList(item.Users, change, Text(arguments, "userList"));
+    item.Roles = ChangeList(item.Roles, change, Text(arguments, "roleList"));
     return Ok("ok");
 }
 
@@ -173,44 +173,44 @@ Answer ListRights(Dictionary<string, Node> items)
     return Ok(items.Where(item => item.Value.Users.Count + item.Value.Roles.Count > 0).Select(item => new { path = item.Key, users = item.Value.Users, roles = item.Value.Roles }));
 }
 
-Answer Upload(JsonObject a, string type)
+Answer Upload(JsonObject arguments, string type)
 {
-    reports[S(a, "remotePath")] = new Node { Type = type, Order = int.Parse(S(a, "order")), Pages = { Convert.FromBase64String(S(a, "content")) } };
+    reports[Text(arguments, "remotePath")] = new Node { Type = type, Order = int.Parse(Text(arguments, "order")), Pages = { Convert.FromBase64String(Text(arguments, "content")) } };
     return Ok("ok");
 }
 
 // An image report holds pages: insert puts the image before page pageIndex, otherwise it replaces that page;
 // pageIndex equal to the page count appends.
-Answer UploadImage(JsonObject a)
+Answer UploadImage(JsonObject arguments)
 {
-    string path = S(a, "remotePath");
+    string path = Text(arguments, "remotePath");
     if (!reports.TryGetValue(path, out Node report))
         report = new Node { Type = "IMAGE" };
-    int pageIndex = int.Parse(S(a, "pageIndex"));
+    int pageIndex = int.Parse(Text(arguments, "pageIndex"));
     if (pageIndex > report.Pages.Count)
         return Fail(400, "page index " + pageIndex + " is beyond the " + report.Pages.Count + " pages of report " + path);
 
-    byte[] image = Convert.FromBase64String(S(a, "content"));
-    if (pageIndex == report.Pages.Count || S(a, "insert") == "true")
+    byte[] image = Convert.FromBase64String(Text(arguments, "content"));
+    if (pageIndex == report.Pages.Count || Text(arguments, "insert") == "true")
         report.Pages.Insert(pageIndex, image);
     else
         report.Pages[pageIndex] = image;
-    report.Order = int.Parse(S(a, "order"));
+    report.Order = int.Parse(Text(arguments, "order"));
     reports[path] = report;
     return Ok("ok");
 }
 
 // Upd(ate) sets the given name/value pairs, Get lists them, Del(ete) removes the one named propName.
-Answer ItemProperties(Dictionary<string, Node> items, string what, string path, string change, JsonObject a)
+Answer ItemProperties(Dictionary<string, Node> items, string what, string path, string change, JsonObject arguments)
 {
     if (!items.TryGetValue(path, out Node item))
         return Fail(404, what + " " + path + " is missing");
     if (change == "Get")
         return Ok(item.Properties.Select(property => new { name = property.Key, value = property.Value }));
     if (change == "Del")
-        return item.Properties.Remove(S(a, "propName")) ? Ok("ok") : Fail(404, "property " + S(a, "propName") + " of " + what + " " + path + " is missing");
+        return item.Properties.Remove(Text(arguments, "propName")) ? Ok("ok") : Fail(404, "property " + Text(arguments, "propName") + " of " + what + " " + path + " is missing");
 
-    foreach (KeyValuePair<string, JsonNode> property in a["properties"].AsObject())
+    foreach (KeyValuePair<string, JsonNode> property in arguments["properties"].AsObject())
         item.Properties[property.Key] = property.Value?.ToString();
     return Ok("ok");
 }
